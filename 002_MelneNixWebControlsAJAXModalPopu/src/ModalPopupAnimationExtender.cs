@@ -3,6 +3,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using AjaxControlToolkit;
 using System.ComponentModel;
+[assembly: WebResource("MelneNix.WebControls.AJAX.ModalPopupAnimationExtender.ModalPopupAnimationBehavior.js", "text/javascript")]
 namespace MelneNix.WebControls.AJAX.ModalPopupAnimationExtender
 {
 	/// <summary>
