@@ -7,19 +7,19 @@ using BFWR7XKogXOZqNefin;
 
 public class CaptchaImage : IHttpHandler, IRequiresSessionState
 {
-    public bool IsReusable { get { return false; } }
+	public bool IsReusable => false;
 
-    public void ProcessRequest(HttpContext context)
-    {
-        string code = Guid.NewGuid().ToString("N").Substring(0, 4).ToUpper();
-        context.Session[StringTable.DJ0mTYhPL(378)] = code;
-        using (Bitmap image = new Bitmap(70, 30))
-        using (Graphics graphics = Graphics.FromImage(image))
-        {
-            graphics.Clear(Color.White);
-            graphics.DrawString(code, new Font(FontFamily.GenericSansSerif, 15), Brushes.DarkBlue, 4, 4);
-            context.Response.ContentType = "image/png";
-            image.Save(context.Response.OutputStream, ImageFormat.Png);
-        }
-    }
+	public void ProcessRequest(HttpContext context)
+	{
+		string code = Guid.NewGuid().ToString("N").Substring(0, 4).ToUpper();
+		context.Session[StringTable.DJ0mTYhPL(378)] = code;
+		using (Bitmap image = new Bitmap(70, 30))
+		using (Graphics graphics = Graphics.FromImage(image))
+		{
+			graphics.Clear(Color.White);
+			graphics.DrawString(code, new Font(FontFamily.GenericSansSerif, 15), Brushes.DarkBlue, 4, 4);
+			context.Response.ContentType = "image/png";
+			image.Save(context.Response.OutputStream, ImageFormat.Png);
+		}
+	}
 }

@@ -3,11 +3,11 @@ using BFWR7XKogXOZqNefin;
 
 namespace ASP
 {
-    public class global_asax : System.Web.HttpApplication
-    {
-        protected void Application_Start(object sender, EventArgs e)
-        {
-            Application[StringTable.DJ0mTYhPL(62)] = Environment.MachineName;
-        }
-    }
+	public class global_asax : System.Web.HttpApplication
+	{
+		protected void Application_Start(object sender, EventArgs e)
+		{
+			Application[StringTable.DJ0mTYhPL(62)] = Environment.MachineName;
+		}
+	}
 }
