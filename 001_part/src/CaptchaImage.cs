@@ -15,9 +15,10 @@ public class CaptchaImage : IHttpHandler, IRequiresSessionState
 		context.Session[StringTable.DJ0mTYhPL(378)] = code;
 		using (Bitmap image = new Bitmap(70, 30))
 		using (Graphics graphics = Graphics.FromImage(image))
+		using (Font font = new Font(FontFamily.GenericSansSerif, 15))
 		{
 			graphics.Clear(Color.White);
-			graphics.DrawString(code, new Font(FontFamily.GenericSansSerif, 15), Brushes.DarkBlue, 4, 4);
+			graphics.DrawString(code, font, Brushes.DarkBlue, 4, 4);
 			context.Response.ContentType = "image/png";
 			image.Save(context.Response.OutputStream, ImageFormat.Png);
 		}
