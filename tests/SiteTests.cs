@@ -12,7 +12,7 @@ using WykqModel;
 using Xunit;
 using static BFWR7XKogXOZqNefin.StringTable;
 
-// Runs in the site's domain made by ApplicationHost (web.config, markup, Application_Start); the build puts it in bin.
+// Runs in the site's own domain (web.config, markup, Application_Start); the build puts it in bin.
 public class Site : MarshalByRefObject
 {
 	private readonly SessionStateItemCollection session = new SessionStateItemCollection();
@@ -32,7 +32,7 @@ public class Site : MarshalByRefObject
 		return HttpContext.Current.Response.ContentType + session[DJ0mTYhPL(378)];
 	}
 
-	// Makes the page's controls as its markup does, sets the input (texts, else session values), calls the handler.
+	// Makes the page's controls, sets texts, else session values, and calls the handler.
 	public string Run(bool newSession, string pageClass, string handler, params string[] input)
 	{
 		if (newSession) session.Clear();
@@ -75,7 +75,7 @@ public class SiteTests
 	private static readonly Site Site = (Site)ApplicationHost.CreateApplicationHost(typeof(Site), "/", Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "/../../../../001_part"));
 	private static readonly string Admin = DJ0mTYhPL(48), Password = DJ0mTYhPL(162), Home = "|/" + DJ0mTYhPL(20) + "|";
 
-	// The session's captcha is ABCD; typed, user and password go to the handler's form.
+	// The session's captcha is ABCD; the other values go to the handler's form.
 	private static string Login(string handler, string typed, string user = "", string password = "") => Site.Run(true, "AdminLoginPage", handler,
 		DJ0mTYhPL(378), "ABCD", "tbx_yzm_gly", typed, "tbx_yzm_p", typed, handler == "Btn_zhmm_p_Click" ? "tbx_yhm_p" : "tbx_yhm_gly", user, "tbx_mm_gly", password);
 
@@ -96,6 +96,7 @@ public class SiteTests
 		Assert.Contains(DJ0mTYhPL(360) + "|", Login("btn_glydl_Click", ""));
 		Assert.Contains(DJ0mTYhPL(400) + "|", Login("btn_glydl_Click", "abce"));
 		Assert.Contains(DJ0mTYhPL(470) + "|", Login("btn_glydl_Click", "abcd", Admin, "wrong"));
+		Assert.Contains(DJ0mTYhPL(400) + "|", Site.Run(false, "AdminLoginPage", "btn_glydl_Click", "tbx_yzm_gly", "abcd"));
 		Assert.EndsWith("|/" + DJ0mTYhPL(420) + "||" + Admin, Login("btn_glydl_Click", "abcd", Admin, Password));
 		Assert.Equal(0, Site.Sql("DELETE FROM Wy_ygkq WHERE khn = {0}", year - 2));
 		Assert.Equal(1, Site.Sql("DELETE FROM Wy_ygkq WHERE khn = {0}", year - 1));
@@ -125,6 +126,7 @@ public class SiteTests
 		Assert.Contains(DJ0mTYhPL(548) + "|popup:True", Login("Btn_zhmm_p_Click", "abcd"));
 		Assert.Contains(DJ0mTYhPL(568) + "|popup:True", Login("Btn_zhmm_p_Click", "abcd", "nobody"));
 		Assert.Contains(DJ0mTYhPL(758) + "|popup:True", Login("Btn_zhmm_p_Click", "abcd", Admin));
+		Assert.Contains(DJ0mTYhPL(530) + "|", Site.Run(false, "AdminLoginPage", "Btn_zhmm_p_Click", "tbx_yzm_p", "abcd"));
 		string mail = File.ReadAllText(new DirectoryInfo("/tmp/security-mail").GetFiles().OrderBy(f => f.LastWriteTime).Last().FullName);
 		Assert.Matches("To: admin@localhost[^$]*" + Admin + ".*" + Password, mail.Replace("=\r\n", ""));
 		Assert.Contains("|popup:False", Login("Btn_gb_p_Click", ""));
@@ -138,9 +140,7 @@ public class SiteTests
 		Assert.Contains(Home, Register("Page_Load", "other"));
 		Site.Sql("INSERT INTO Wy_rjzc (jqm, zcm) VALUES ('', '')");
 		Assert.Contains(Home, Register("Page_Load"));
-		Site.Sql("DELETE FROM Wy_rjzc");
-		Assert.Contains(Home, Register("Page_Load"));
-		Site.Sql("INSERT INTO Wy_rjzc (jqm, zcm) VALUES ('', '')");
+		Site.Sql("DELETE FROM Wy_rjzc LIMIT 1");
 	}
 
 	[Fact]

@@ -99,10 +99,11 @@ public class AdminLoginPage : System.Web.UI.Page, System.Web.SessionState.IRequi
                     Lbl_gly_ts.Text = StringTable.DJ0mTYhPL(360);
                     return;
                 }
-                if (Session[StringTable.DJ0mTYhPL(378)].ToString().ToLower() != tbx_yzm_gly.Text.Trim().ToLower()) {
+                if (Session[StringTable.DJ0mTYhPL(378)]?.ToString().ToLower() != tbx_yzm_gly.Text.Trim().ToLower()) {
                     Lbl_gly_ts.Text = StringTable.DJ0mTYhPL(400);
                     return;
                 }
+                Session.Remove(StringTable.DJ0mTYhPL(378));
                 string password = tbx_mm_gly.Text.Trim();
                 string encryptedPassword = webncxk_class.Encrypt(password, webncxk_class.salt, webncxk_class.jmmy);
                 IQueryable<Wy_admin> admins = entities.Wy_admin.Where(a => a.mm == encryptedPassword && a.Yhm == tbx_yhm_gly.Text.Trim());
@@ -143,11 +144,12 @@ public class AdminLoginPage : System.Web.UI.Page, System.Web.SessionState.IRequi
         }
 
         protected void Btn_zhmm_p_Click(object sender, EventArgs e) {
-            if (helper.ConvertSQL(tbx_yzm_p.Text.Trim().ToLower()) != Session[StringTable.DJ0mTYhPL(378)].ToString().Trim().ToLower()) {
+            if (helper.ConvertSQL(tbx_yzm_p.Text.Trim().ToLower()) != Session[StringTable.DJ0mTYhPL(378)]?.ToString().Trim().ToLower()) {
                 lbl_ts_p.Text = StringTable.DJ0mTYhPL(530);
                 ModalPopupExtender1.Show();
                 return;
             }
+            Session.Remove(StringTable.DJ0mTYhPL(378));
             if (tbx_yhm_p.Text.Trim() == string.Empty) {
                 lbl_ts_p.Text = StringTable.DJ0mTYhPL(548);
                 ModalPopupExtender1.Show();
