@@ -72,7 +72,7 @@ public class Site : MarshalByRefObject
 
 public class SiteTests
 {
-	private static readonly Site Site = (Site)ApplicationHost.CreateApplicationHost(typeof(Site), "/", Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "/../../../../001_part"));
+	private static readonly Site Site = (Site)ApplicationHost.CreateApplicationHost(typeof(Site), "/", Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "/../../../../Security"));
 	private static readonly string Admin = DJ0mTYhPL(48), Password = DJ0mTYhPL(162), Home = "|/" + DJ0mTYhPL(20) + "|";
 
 	// The session's captcha is ABCD; the other values go to the handler's form.
