@@ -1,4 +1,3 @@
-/* ------- RegisterPage.aspx ------- */
 using System;
 using System.Web.SessionState;
 using System.Web;

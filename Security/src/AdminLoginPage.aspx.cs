@@ -1,4 +1,3 @@
-/* ------- AdminLoginPage.aspx ------- */
 using System;
 using System.Web;
 using System.Transactions;
