@@ -86,7 +86,7 @@ public class SiteTests
 	}
 
 	private static int SetPassword(string password) =>
-		Site.Sql("UPDATE Wy_admin SET mm = {0}", webncxk_class.Encrypt(password, webncxk_class.salt, webncxk_class.jmmy));
+		Site.Sql("UPDATE Wy_admin SET mm = {0}", WebHelper.Encrypt(password, WebHelper.salt, WebHelper.jmmy));
 
 	[Fact]
 	public void LoginChecksCaptchaAndPasswordThenDeletesAttendanceOfTwoYearsBack()

@@ -63,7 +63,7 @@ public class AdminLoginPage : System.Web.UI.Page, System.Web.SessionState.IRequi
 
     private WykqEntities entities;
 
-    private webncxk_class helper;
+    private WebHelper helper;
 
         protected global::System.Web.Profile.DefaultProfile Profile {
             get {
@@ -82,11 +82,11 @@ public class AdminLoginPage : System.Web.UI.Page, System.Web.SessionState.IRequi
 
         protected void btn_gly_dlts_Click(object sender, EventArgs e) {
             try {
-                string password = helper.Decrypt(entities.Wy_admin.First().mm, webncxk_class.salt, webncxk_class.jmmy);
+                string password = helper.Decrypt(entities.Wy_admin.First().mm, WebHelper.salt, WebHelper.jmmy);
                 if (password.Trim() == StringTable.DJ0mTYhPL(162)) {
-                    layeriujq.Msg(StringTable.DJ0mTYhPL(172), StringTable.DJ0mTYhPL(264), StringTable.DJ0mTYhPL(270), this.Page);
+                    LayerHelper.Msg(StringTable.DJ0mTYhPL(172), StringTable.DJ0mTYhPL(264), StringTable.DJ0mTYhPL(270), this.Page);
                 } else {
-                    layeriujq.Msg(StringTable.DJ0mTYhPL(282), StringTable.DJ0mTYhPL(264), StringTable.DJ0mTYhPL(270), this.Page);
+                    LayerHelper.Msg(StringTable.DJ0mTYhPL(282), StringTable.DJ0mTYhPL(264), StringTable.DJ0mTYhPL(270), this.Page);
                 }
             } catch {
             }
@@ -104,7 +104,7 @@ public class AdminLoginPage : System.Web.UI.Page, System.Web.SessionState.IRequi
                 }
                 Session.Remove(StringTable.DJ0mTYhPL(378));
                 string password = tbx_mm_gly.Text.Trim();
-                string encryptedPassword = webncxk_class.Encrypt(password, webncxk_class.salt, webncxk_class.jmmy);
+                string encryptedPassword = WebHelper.Encrypt(password, WebHelper.salt, WebHelper.jmmy);
                 IQueryable<Wy_admin> admins = entities.Wy_admin.Where(a => a.mm == encryptedPassword && a.Yhm == tbx_yhm_gly.Text.Trim());
                 if (admins.Count() > 0) {
                     Session[StringTable.DJ0mTYhPL(0)] = admins.First();
@@ -161,7 +161,7 @@ public class AdminLoginPage : System.Web.UI.Page, System.Web.SessionState.IRequi
                     ModalPopupExtender1.Show();
                     return;
                 }
-                string password = helper.Decrypt(admins.First().mm, webncxk_class.salt, webncxk_class.jmmy);
+                string password = helper.Decrypt(admins.First().mm, WebHelper.salt, WebHelper.jmmy);
                 string mailFrom = StringTable.DJ0mTYhPL(586);
                 string mailTo = admins.First().Email;
                 string smtpServer = StringTable.DJ0mTYhPL(620);
@@ -189,6 +189,6 @@ public class AdminLoginPage : System.Web.UI.Page, System.Web.SessionState.IRequi
 
         public AdminLoginPage() {
             entities = new WykqEntities();
-            helper = new webncxk_class();
+            helper = new WebHelper();
         }
 }

@@ -31,7 +31,7 @@ public class RegisterPage : System.Web.UI.Page, System.Web.SessionState.IRequire
 
     private WykqEntities entities;
 
-    private webncxk_class helper;
+    private WebHelper helper;
     
         protected global::System.Web.Profile.DefaultProfile Profile {
             get {
@@ -65,7 +65,7 @@ public class RegisterPage : System.Web.UI.Page, System.Web.SessionState.IRequire
                         Response.Redirect(StringTable.DJ0mTYhPL(20));
                     }
                     string registrationCode = registrations.First().zcm.Trim();
-                    if (registrationCode == webncxk_class.Encrypt(machineCode, webncxk_class.salt, webncxk_class.jmmy)) {
+                    if (registrationCode == WebHelper.Encrypt(machineCode, WebHelper.salt, WebHelper.jmmy)) {
                         tbx_zcm.ReadOnly = true;
                         btn_zc.Enabled = false;
                         lbl_ts.Text = StringTable.DJ0mTYhPL(84);
@@ -96,6 +96,6 @@ public class RegisterPage : System.Web.UI.Page, System.Web.SessionState.IRequire
 
         public RegisterPage() {
             entities = new WykqEntities();
-            helper = new webncxk_class();
+            helper = new WebHelper();
         }
 }

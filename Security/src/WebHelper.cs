@@ -6,7 +6,7 @@ using System.Net.Mail;
 using System.Security.Cryptography;
 using System.Text;
 
-public class webncxk_class
+public class WebHelper
 {
 	public static string salt = "webncxk_salt";
 
