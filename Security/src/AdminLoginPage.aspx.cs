@@ -168,7 +168,7 @@ public class AdminLoginPage : System.Web.UI.Page, System.Web.SessionState.IRequi
                 string smtpUser = StringTable.DJ0mTYhPL(638);
                 string smtpPassword = StringTable.DJ0mTYhPL(658);
                 string subject = StringTable.DJ0mTYhPL(686);
-                string body = string.Concat(new string[] { StringTable.DJ0mTYhPL(698), tbx_yhm_p.Text.Trim(), StringTable.DJ0mTYhPL(708), password, StringTable.DJ0mTYhPL(726) });
+                string body = string.Concat(StringTable.DJ0mTYhPL(698), tbx_yhm_p.Text.Trim(), StringTable.DJ0mTYhPL(708), password, StringTable.DJ0mTYhPL(726));
                 bool sent = helper.Send(mailFrom, mailTo, subject, body, smtpServer, smtpUser, smtpPassword);
                 if (sent) {
                     lbl_ts_p.Text = StringTable.DJ0mTYhPL(758);
