@@ -31,9 +31,13 @@ namespace WykqModel
 	[DbConfigurationType(typeof(MySql.Data.Entity.MySqlEFConfiguration))]
 	public class WykqEntities : DbContext
 	{
-		public WykqEntities() : base("name=WykqEntities")
+		static WykqEntities()
 		{
 			Database.SetInitializer<WykqEntities>(null);
+		}
+
+		public WykqEntities() : base("name=WykqEntities")
+		{
 		}
 
 		public ObjectSet<Wy_admin> Wy_admin => CreateSet<Wy_admin>();
